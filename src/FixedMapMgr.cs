@@ -1,0 +1,51 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class FixedMapMgr : MonoBehaviour {
+	[SerializeField] public List<TextAsset> csvs;
+
+	public Map GenById(int id, Place place) {
+		int i = id - 1;
+		Vector2 start = new Vector2();
+		Vector2 goal = new Vector2();
+		List<EnemyPosition> enemyPositions = new List<EnemyPosition>();
+		List<TreasurePosition> treasurePositions = new List<TreasurePosition>();
+		List<int> enemyIds = SingletonMonoBehaviour<DB>.Instance.FindEnemiesByLv(place.enemyLvs, false, false);
+		List<int> bossIds = SingletonMonoBehaviour<DB>.Instance.FindEnemiesByLv(place.enemyLvs, true, false);
+		int somebody = SingletonMonoBehaviour<DB>.Instance.FindEnemiesByLv(place.enemyLvs, false, true).PickRandom();
+
+		string[] data = csvs[i].text.TrimEnd('\n').Split('\n');
+		int[,] datas = new int[data.Length, data[0].Length];
+		for (int y = 0; y < data.Length; y++) {
+			string[] letters = data[y].Split(',');
+
+			for (int x = 0; x < letters.Length; x++) {
+				int target = int.Parse(letters[x]);
+				if (target >= 0) {
+					if (target == 1000) {
+						start = new Vector2(y, x);
+					} else if (target == 1001) {
+						goal = new Vector2(y, x);
+					} else if (target == 1002) {
+						treasurePositions.Add(new TreasurePosition(new Vector2(y, x), false));
+					} else if (target == 2) {
+						enemyPositions.Add(new EnemyPosition(new Vector2(y, x), enemyIds.PickRandom(), 0));
+					} else if (target == 3) {
+						enemyPositions.Add(new EnemyPosition(new Vector2(y, x), bossIds.PickRandom(), 0));
+					} else if (target == 4) {
+						enemyPositions.Add(new EnemyPosition(new Vector2(y, x), somebody, 0));
+					} else if (target >= 4) {
+						enemyPositions.Add(new EnemyPosition(new Vector2(y, x), target, 0));
+					}
+					datas[y, x] = 1;
+				}
+				else {
+					datas[y, x] = 0;
+				}
+			}
+		}
+
+		return new Map(datas, start, goal, enemyPositions, treasurePositions);
+	}
+}

@@ -87,7 +87,7 @@ public class DebugCtr : MonoBehaviour {
   {
     var ids = DB.Instance.GenAllEquipIds();
     foreach (var id in ids) {
-      var add = Equipment.Generate(id, Equippable.Rarity.Normal);
+      var add = new Equipment(id, Equippable.Rarity.Normal, new List<int>());
       SingletonMonoBehaviour<GameMgr>.Instance.im.Add(add);
     }
     SingletonMonoBehaviour<SaveMgr>.Instance.SaveEquip();

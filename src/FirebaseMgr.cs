@@ -282,7 +282,7 @@ public class FirebaseMgr : SingletonMonoBehaviour<FirebaseMgr>
                     block.SetActive(false);
                 }
             }
-        });
+        }, TaskScheduler.FromCurrentSynchronizationContext());
     }
 
     public void ReceivePresent(GameObject block, int point)
@@ -315,7 +315,7 @@ public class FirebaseMgr : SingletonMonoBehaviour<FirebaseMgr>
                 SettingMgr.Instance.ShowPoint();
                 block.SetActive(false);
             }
-        });
+        }, TaskScheduler.FromCurrentSynchronizationContext());
     }
 
     /// <summary>

@@ -6,6 +6,7 @@ using System;
 // BGMやSEを管理するクラス
 public class SoundMgr : SingletonMonoBehaviour<SoundMgr>
 {
+    public static class BGM { public const int STAY = 0, LAST = 1; } // bgms indexes of the home music
 
     // audioSourcesのインデックス決め
     const int BGM_SOURCE = 0;

@@ -1,0 +1,6 @@
+/// <summary>
+/// Held by MapGenerator; fixed floors are read by FixedMapMgr.
+/// </summary>
+public class FixedMapGenerator
+{
+}

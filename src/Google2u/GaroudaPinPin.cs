@@ -1,0 +1,4 @@
+// The game's own namespace, which the generated rows import.
+namespace GaroudaPinPin
+{
+}

@@ -13,9 +13,9 @@ public class ANode : MonoBehaviour,IPointerClickHandler {
 	Status currentStatus;
 
 	/// <summary>
-	/// Set from the value passed to Open.
+	/// Set from the value passed to Open: the parent's cost plus one step.
 	/// </summary>
-	int cost;                            // ゴールまで辿り着くまでかかった累計
+	public int cost;                            // ゴールまで辿り着くまでかかった累計
 	int heuristicCost;
 	ANode parentNode;                    // 一つ前のノードの情報
 

@@ -77,7 +77,7 @@ public class ANodeMgr : MonoBehaviour {
 				// 開いたノードだけ、
 				if (one.CanOpen ()) {
 					//　開く
-					one.Open (currentNode, iter);
+					one.Open (currentNode, currentNode.cost + 1);
 					// 調査予定リストに追加
 					openList.Add(one);
 				}

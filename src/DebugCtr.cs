@@ -121,11 +121,11 @@ public class DebugCtr : MonoBehaviour {
   }
 
   /// <summary>
-  /// Removes from the collection it iterates, which only works if ActOrbs returns a separate copy.
+  /// Iterates a copy of the orbs, since removing changes the inventory list.
   /// </summary>
   public void RemoveActOrbs()
   {
-    foreach (var o in SingletonMonoBehaviour<GameMgr>.Instance.im.ActOrbs) {
+    foreach (var o in new List<ActOrb>(SingletonMonoBehaviour<GameMgr>.Instance.im.ActOrbs)) {
       SingletonMonoBehaviour<GameMgr>.Instance.im.Remove(o);
     }
   }

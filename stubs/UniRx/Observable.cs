@@ -50,7 +50,7 @@ namespace UniRx
                 if (gameObject != null) return true;
                 disposable.Dispose();
                 return false;
-            });
+            }, true);
             return disposable;
         }
 
@@ -101,13 +101,14 @@ namespace UniRx
     {
         static readonly List<Func<bool>> steps = new List<Func<bool>>();
 
-        public static IDisposable Add(Func<bool> step)
+        /// <summary>A first step (a destroy watcher) runs before the others, so it disposes them in the frame after the destroy.</summary>
+        public static IDisposable Add(Func<bool> step, bool first = false)
         {
             Host.Frame -= Tick;
             Host.Frame += Tick;
             Host.Resetting -= steps.Clear;
             Host.Resetting += steps.Clear;
-            steps.Add(step);
+            steps.Insert(first ? 0 : steps.Count, step);
             return new Disposer(() => steps.Remove(step));
         }
 

@@ -1,5 +1,6 @@
 // Small builders that the scene builders share.
 using System;
+using System.Linq;
 using System.Reflection;
 using TMPro;
 using UnityEngine;
@@ -76,7 +77,8 @@ public static class Ui
     public static void Set(object target, string field, object value)
         => target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
 
-    // The debug panel (inactive): a DebugCtr with a button for each of its methods.
+    // The debug panel (inactive): a DebugCtr with a button for each of its methods; those that act
+    // on a floor only in the Dungeon's, which passes objectParent.
     public static GameObject DebugPanel(Transform parent, GameObject objectParent = null)
     {
         var p = Go("DebugPanel", parent);
@@ -89,16 +91,19 @@ public static class Ui
             ("SendFirebase3", () => d.SendFirebase(3)), ("ShowPoint", d.ShowPoint), ("Review", d.Review), ("CM", d.CM),
             ("TapTweet", d.TapTweet), ("AddEquipment", () => d.AddEquipment(1)), ("AddAllEquipment", d.AddAllEquipment),
             ("AddActOrbs", d.AddActOrbs), ("AddRareActOrb", () => d.AddRareActOrb(1)), ("AddActOrb", () => d.AddActOrb(1)),
-            ("RemoveActOrbs", d.RemoveActOrbs), ("InstantKill", d.InstantKill),
-            ("AllKillSameFloorEnemyFromBtn", d.AllKillSameFloorEnemyFromBtn), ("AddExpInAllMap", d.AddExpInAllMap),
-            ("AddTreasure", () => d.AddTreasure(false)), ("AddRareTreasure", () => d.AddTreasure(true)),
-            ("AddSkillTreasure", d.AddSkillTreasure), ("AddTreasureInAllMap", d.AddTreasureInAllMap),
-            ("Exp100", () => d.Exp(100)), ("NextFloor", d.NextFloor), ("InstantClear", d.InstantClear), ("AllHeal", d.AllHeal),
+            ("RemoveActOrbs", d.RemoveActOrbs),
             ("DeleteSave", d.DeleteSave), ("DeleteTech", d.DeleteTech), ("AllTech", d.AllTech),
             ("AddPoint1000", () => d.AddPoint(1000)), ("AddDay1", () => d.AddDay(1)), ("AllPlaceClear", d.AllPlaceClear),
             ("ResetPlaceClear", d.ResetPlaceClear), ("AddRandomPlaceEffect", () => d.AddRandomPlaceEffect(3)),
         };
-        foreach (var (name, call) in buttons) Btn(name, t, call);
+        var floor = new (string, UnityAction)[] {
+            ("InstantKill", d.InstantKill),
+            ("AllKillSameFloorEnemyFromBtn", d.AllKillSameFloorEnemyFromBtn), ("AddExpInAllMap", d.AddExpInAllMap),
+            ("AddTreasure", () => d.AddTreasure(false)), ("AddRareTreasure", () => d.AddTreasure(true)),
+            ("AddSkillTreasure", d.AddSkillTreasure), ("AddTreasureInAllMap", d.AddTreasureInAllMap),
+            ("Exp100", () => d.Exp(100)), ("NextFloor", d.NextFloor), ("InstantClear", d.InstantClear), ("AllHeal", d.AllHeal),
+        };
+        foreach (var (name, call) in objectParent == null ? buttons : buttons.Concat(floor)) Btn(name, t, call);
         return p;
     }
 

@@ -56,6 +56,7 @@ public class GameMgr : SingletonMonoBehaviour<GameMgr> {
 	}
 
 	void Start() {
+		FirebaseMgr.Instance.FirstBanCheck();
 		if (loadError != null) StartCoroutine(SendLoadError());
 	}
 

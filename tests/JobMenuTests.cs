@@ -25,8 +25,8 @@ public class JobMenuTests : JobTest
     {
         BootHome();
         var none = new List<int>();
-        ES2.Save(new List<Equipment> { new Equipment(6, Equippable.Rarity.Rare, none), new Equipment(1, Equippable.Rarity.Normal, none),
-            new Equipment(3, Equippable.Rarity.Normal, none) }, SaveMgr.EQUIP);
+        ES2.Save(new List<Equipment> { new Equipment(1, Equippable.Rarity.Normal, none), new Equipment(6, Equippable.Rarity.Rare, none),
+            new Equipment(11, Equippable.Rarity.Magic, none), new Equipment(3, Equippable.Rarity.Normal, none) }, SaveMgr.EQUIP);
         ES2.Save(new List<ActOrb> { new ActOrb(11), new ActOrb(12), new ActOrb(13) }, SaveMgr.EQUIPACT);
         Relaunch();
         Open("StatusTab");
@@ -34,10 +34,10 @@ public class JobMenuTests : JobTest
         Tap("Equip");
         Assert.Equal("Pick an item first", Text("NortificationText"));
         Tap("Slot1"); // the weapons, newest first, the first picked
-        Assert.Equal(new[] { 1, 6 }, Listed().Select(t => ((Equipment)t.equippable).id));
+        Assert.Equal(new[] { 11, 6, 1 }, Listed().Select(t => ((Equipment)t.equippable).id));
         Assert.Equal(Listed()[0].equippable.ToString("t"), Text("DescTitle"));
         Tap("SortRare");
-        Assert.Equal(new[] { 6, 1 }, Listed().Select(t => ((Equipment)t.equippable).id));
+        Assert.Equal(new[] { 6, 11, 1 }, Listed().Select(t => ((Equipment)t.equippable).id));
         Tap("Equip");
         var sword = Gm.core.EquippedByslot(1);
         Assert.Equal(6, ((Equipment)sword).id);

@@ -114,6 +114,7 @@ public class JobSystemTests : JobTest
         Assert.Equal(new[] { 2 }, ES2.Load<List<int>>(SaveMgr.TROPHY));
         var db = JObject.Parse(File.ReadAllText(Path.Combine(save, "firebase.json")));
         Assert.NotEmpty(db["backup"][FirebaseMgr.Instance.user.uid].First.First["error"].ToString());
+        Assert.Empty(Host.Errors);
     }
 
     [Fact]

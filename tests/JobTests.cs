@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -196,7 +195,6 @@ public class JobHeroTests : JobTest
         Assert.Equal(hero.avatorId, ES2.Load<int>(SaveMgr.AVATORID));
         Assert.Empty(Host.Errors);
     }
-
 }
 
 public class JobHomeTests : JobTest
@@ -205,7 +203,7 @@ public class JobHomeTests : JobTest
     public void HomeMenu()
     {
         BootHome();
-        Assert.Equal("default", Host.Active<Skybox>()[0].material?.name ?? "default");
+        Assert.Null(Host.Active<Skybox>()[0].material);
         Assert.Equal("bgm_home", Host.Played.Last());
         Open("TechTab");
         Assert.Single(Host.Active<TechCtr>());
@@ -289,11 +287,10 @@ public class JobDungeonTests : JobTest
         Tap("OK");
         Assert.True(Host.QuitAsked);
 
-        var chest = Host.Active<TreasureObject>().First().treasurePosition;
+        var chest = Host.Active<TreasureObject>().First(t => Reachable(At(t))).treasurePosition;
         Assert.True(WalkTo(() => chest.position, () => !d.map.treasurePositions.Contains(chest)));
         Assert.True(Until(() => Text("Chests") == d.normalTreasureNum.Value + "" && Text("RareChests") == d.rareTreasureNum.Value + ""));
         int opened = d.normalTreasureNum.Value + d.rareTreasureNum.Value, left = d.map.treasurePositions.Count;
-        if (opened == 0) Console.Error.WriteLine("DBG depth " + d.depth.Value + " same " + ReferenceEquals(d, DungeonMgr.Instance.dungeon) + " chests " + d.map.treasurePositions.Count + " pos " + chest.position.x + "," + chest.position.y + " player " + At(Player).x + "," + At(Player).y + " objs " + string.Join(";", Host.Active<TreasureObject>().Select(t => At(t).x + "," + At(t).y)));
         Assert.True(opened > 0);
         Relaunch(); // the run resumes with the chest opened
         Assert.True(Until(() => Ready));

@@ -34,14 +34,14 @@ namespace DG.Tweening
             };
         });
 
-        /// <summary>The scale swings around its start value, fading out, and ends on it.</summary>
+        /// <summary>The scale swings around its start value vibrato times a second, fading out, and ends on it.</summary>
         public static Tweener DOShakeScale(this Transform t, float duration, float strength = 1, int vibrato = 10,
             float randomness = 90, bool fadeOut = true) => To(t, duration, () =>
         {
             var a = t.localScale;
             return p =>
             {
-                var k = strength * (float)Math.Sin(p * vibrato * Math.PI) * (fadeOut ? 1 - p : 1);
+                var k = strength * (float)Math.Cos(p * vibrato * duration * Math.PI) * (fadeOut ? 1 - p : 1);
                 t.localScale = p < 1 ? a + new Vector3(k, k, k) : a;
             };
         });

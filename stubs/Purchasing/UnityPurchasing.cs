@@ -7,7 +7,7 @@ namespace UnityEngine.Purchasing
 {
     public enum ProductType { Consumable }
 
-    public enum InitializationFailureReason { PurchasingUnavailable }
+    public enum InitializationFailureReason { }
 
     public enum PurchaseFailureReason { PaymentDeclined }
 

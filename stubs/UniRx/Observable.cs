@@ -57,7 +57,7 @@ namespace UniRx
         public static IObservable<UniRx.Unit> OnClickAsObservable(this Button button) => new Anonymous<UniRx.Unit>(o =>
         {
             var live = true;
-            button.onClick.AddListener(() => { if (live) o.OnNext(UniRx.Unit.Default); });
+            button.onClick.AddListener(() => { if (live) o.OnNext(default); });
             return new Disposer(() => live = false);
         });
 

@@ -5,10 +5,7 @@ using UnityEngine;
 
 namespace UniRx
 {
-    public struct Unit
-    {
-        public static readonly UniRx.Unit Default = new UniRx.Unit();
-    }
+    public struct Unit { }
 
     public class Subject<T> : IObservable<T>
     {

@@ -46,14 +46,12 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        [SerializeField] Color m_StartColor = Color.white;
-        public MainModule main => new MainModule(this);
+        public MainModule main => new MainModule();
 
+        // particles are not drawn, so their colour is dropped
         public struct MainModule
         {
-            readonly ParticleSystem ps;
-            internal MainModule(ParticleSystem ps) { this.ps = ps; }
-            public Color startColor { get => ps.m_StartColor; set => ps.m_StartColor = value; }
+            public Color startColor { set { } }
         }
     }
 
@@ -64,8 +62,7 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        public string state { get; private set; }
-        public void Play(string stateName) => state = stateName;
+        public void Play(string stateName) { }
     }
 
     public class Animation : Behaviour

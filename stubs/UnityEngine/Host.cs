@@ -65,20 +65,12 @@ namespace UnityEngine
             for (int i = 0, n = (int)Math.Ceiling(seconds * 30 - 1e-3); i < n; i++) Tick(1f / 30);
         }
 
-        // a CanvasGroup above that does not block raycasts lets taps through
-        static bool Blocked(GameObject g)
-        {
-            for (var t = g.transform; t != null; t = t.parent)
-                if (t.go.GetComponents<CanvasGroup>().Any(cg => !cg.blocksRaycasts)) return true;
-            return false;
-        }
-
         // pointer down, up, click and exit on every handler of the object (Button and Toggle handle the click)
         static bool Click(GameObject g)
         {
             var comps = g.comps.Where(c => !c.dead && (!(c is Behaviour b) || b.enabled)).ToArray();
             if (!Handler(comps)) return false;
-            var e = new PointerEventData(null);
+            var e = new PointerEventData();
             void Each<T>(Action<T> call)
             {
                 foreach (var c in comps.OfType<T>())
@@ -98,7 +90,7 @@ namespace UnityEngine
         {
             Enter();
             var g = Engine.Walk().FirstOrDefault(x => x.name == name && Handler(x.comps));
-            return g != null && !Blocked(g) && Click(g);
+            return g != null && Click(g);
         }
 
         public static bool TapAt(float x, float z)
@@ -123,7 +115,7 @@ namespace UnityEngine
         {
             Enter();
             var s = Engine.Walk().Where(g => g.name == name).Select(g => g.GetComponent<Slider>()).FirstOrDefault(x => x != null);
-            if (s == null || !s.IsInteractable() || Blocked(s.gameObject)) return false;
+            if (s == null || !s.IsInteractable()) return false;
             try { s.value = value; }
             catch (Exception e) { Debug.LogException(e); }
             return true;

@@ -4,7 +4,6 @@ using System;
 namespace UnityEngine
 {
 #pragma warning disable CS0660, CS0661
-    [Serializable]
     public struct Vector2
     {
         public float x, y;
@@ -17,7 +16,6 @@ namespace UnityEngine
         public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
     }
 
-    [Serializable]
     public struct Vector3
     {
         public float x, y, z;
@@ -41,7 +39,6 @@ namespace UnityEngine
         }
     }
 
-    [Serializable]
     public struct Quaternion
     {
         public float x, y, z, w;
@@ -75,7 +72,6 @@ namespace UnityEngine
         }
     }
 
-    [Serializable]
     public struct Color
     {
         public float r, g, b, a;
@@ -90,7 +86,6 @@ namespace UnityEngine
         public static float Abs(float f) => Math.Abs(f);
         public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
         public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
-        public static float Min(float a, float b) => a < b ? a : b;
         public static int Min(int a, int b) => a < b ? a : b;
         public static float Clamp01(float v) => Clamp(v, 0, 1);
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);

@@ -44,7 +44,6 @@ namespace UnityEngine
 
         public bool activeSelf => self;
         public bool activeInHierarchy => self && (transform.parent is null || transform.parent.gameObject.activeInHierarchy);
-        public GameObject gameObject => this;
 
         public void SetActive(bool value)
         {
@@ -88,7 +87,6 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() where T : class => comps.FirstOrDefault(c => !c.dead && c is T) as T;
-        public T[] GetComponents<T>() where T : class => comps.Where(c => !c.dead).OfType<T>().ToArray();
         public T GetComponentInChildren<T>(bool includeInactive = false) where T : class => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : class
         {
@@ -113,7 +111,6 @@ namespace UnityEngine
         public Transform transform => go.transform;
         public override string name { get => go.name; set => go.name = value; }
         public T GetComponent<T>() where T : class => go.GetComponent<T>();
-        public T[] GetComponents<T>() where T : class => go.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) where T : class => go.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : class => go.GetComponentsInChildren<T>(includeInactive);
     }
@@ -121,16 +118,7 @@ namespace UnityEngine
     public class Behaviour : Component
     {
         [SerializeField] internal bool m_Enabled = true;
-        public bool enabled
-        {
-            get => m_Enabled;
-            set
-            {
-                if (m_Enabled == value) return;
-                m_Enabled = value;
-                if (awoken && go.activeInHierarchy) Engine.Send(this, value ? "OnEnable" : "OnDisable");
-            }
-        }
+        public bool enabled { get => m_Enabled; set => m_Enabled = value; }
         public bool isActiveAndEnabled => m_Enabled && go != null && go.activeInHierarchy;
     }
 

@@ -8,22 +8,17 @@ namespace UnityEngine
     {
         [SerializeField] bool m_Enabled = true;
         public bool enabled { get => m_Enabled; set => m_Enabled = value; }
-        internal virtual Vector3 Size => Vector3.one;
-        Vector3 Center => transform.position;
-        internal bool Covers(float x, float z) => System.Math.Abs(Center.x - x) <= Size.x / 2 && System.Math.Abs(Center.z - z) <= Size.z / 2;
+        // a unit box at the object's position
+        internal bool Covers(float x, float z) => System.Math.Abs(transform.position.x - x) <= 0.5f && System.Math.Abs(transform.position.z - z) <= 0.5f;
 
         internal bool Overlaps(Collider o)
         {
-            Vector3 d = Center - o.Center, s = (Size + o.Size) / 2;
-            return System.Math.Abs(d.x) < s.x && System.Math.Abs(d.y) < s.y && System.Math.Abs(d.z) < s.z;
+            Vector3 d = transform.position - o.transform.position;
+            return System.Math.Abs(d.x) < 1 && System.Math.Abs(d.y) < 1 && System.Math.Abs(d.z) < 1;
         }
     }
 
-    public class BoxCollider : Collider
-    {
-        public Vector3 size = Vector3.one;
-        internal override Vector3 Size => size;
-    }
+    public class BoxCollider : Collider { }
 
     internal static class Physics
     {

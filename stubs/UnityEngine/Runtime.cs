@@ -34,30 +34,27 @@ namespace UnityEngine
         public static void Quit() { Debug.Log("Quit"); Host.QuitAsked = true; }
     }
 
-    [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
+    public sealed class SerializeField : Attribute { }
+    public sealed class HideInInspector : Attribute { }
 
-    public class YieldInstruction { }
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal MonoBehaviour owner;
         internal Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal double wakeAt;
-        internal Coroutine waitFor;
         internal bool done;
         internal int frame;
 
-        // runs the routine to its next yield; false once it has ended
-        internal bool Step()
+        // runs the routine to its next yield
+        internal void Step()
         {
             frame = Time.frameCount;
-            waitFor = null;
             while (!done && stack.Count > 0)
             {
                 var top = stack.Peek();
@@ -65,16 +62,14 @@ namespace UnityEngine
                 catch (Exception e) { Debug.LogException(e); break; }
                 switch (top.Current)
                 {
-                    case WaitForSeconds w: wakeAt = Time.now + w.seconds; return true;
+                    case WaitForSeconds w: wakeAt = Time.now + w.seconds; return;
                     case IEnumerator e: stack.Push(e); continue;
-                    case Coroutine c: waitFor = c; return true;
-                    default: return true;
+                    default: return;
                 }
             }
             done = true;
-            return false;
         }
 
-        internal bool Ready => !done && frame != Time.frameCount && Time.now >= wakeAt && (waitFor == null || waitFor.done);
+        internal bool Ready => !done && frame != Time.frameCount && Time.now >= wakeAt;
     }
 }

@@ -20,7 +20,7 @@ namespace UnityEngine
             localScale = o.localScale;
         }
 
-        public Transform parent { get => parentT; set => SetParent(value); }
+        public Transform parent => parentT;
         public Transform root => parentT is null ? this : parentT.root;
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 

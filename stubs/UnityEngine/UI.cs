@@ -27,13 +27,7 @@ namespace UnityEngine.UI
     {
         public bool interactable = true;
 
-        public bool IsInteractable()
-        {
-            if (!interactable || !isActiveAndEnabled) return false;
-            for (var t = transform; t != null; t = t.parent)
-                if (t.gameObject.GetComponents<CanvasGroup>().Any(g => !g.interactable)) return false;
-            return true;
-        }
+        public bool IsInteractable() => interactable && isActiveAndEnabled;
     }
 
     public class Button : Selectable, IPointerClickHandler
@@ -65,9 +59,9 @@ namespace UnityEngine.UI
             {
                 if (m_IsOn == value) return;
                 m_IsOn = value;
-                // in a group that may not be left empty, the last toggle on stays on
+                // in a group the last toggle on stays on
                 if (m_Group != null && m_Group.isActiveAndEnabled && isActiveAndEnabled
-                    && (m_IsOn || !m_Group.AnyTogglesOn() && !m_Group.allowSwitchOff))
+                    && (m_IsOn || !m_Group.AnyTogglesOn()))
                 {
                     m_IsOn = true;
                     m_Group.NotifyToggleOn(this);
@@ -81,8 +75,6 @@ namespace UnityEngine.UI
 
     public class ToggleGroup : Behaviour
     {
-        public bool allowSwitchOff;
-
         Toggle[] Members => UnityEngine.Engine.Live<Toggle>().Where(t => t.group == this && t.enabled).ToArray();
         internal void NotifyToggleOn(Toggle on) { foreach (var t in Members) if (t != on) t.isOn = false; }
         public bool AnyTogglesOn() => Members.Any(t => t.isOn);
@@ -113,6 +105,5 @@ namespace UnityEngine
     public class CanvasGroup : Behaviour
     {
         public float alpha = 1;
-        public bool interactable = true, blocksRaycasts = true;
     }
 }

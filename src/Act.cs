@@ -131,7 +131,7 @@ public class Act
         }
         else
         {
-            s_val += VAL*100 + "%";
+            s_val += Mathf.Round(VAL*100) + "%";
         }
 		
         if (isAuto)

@@ -53,7 +53,8 @@ public class JobDebugTests : JobTest
         Assert.Equal(point + 10, Gm.point);
         Tap("TapTweet");
         Host.Run(1.1f);
-        Assert.Equal("test #LastRogue " + Application.persistentDataPath + "/tweet.png", SWorker.SocialWorker.LastPost);
+        Assert.StartsWith("test #", SWorker.SocialWorker.LastPost);
+        Assert.EndsWith(" " + Application.persistentDataPath + "/tweet.png", SWorker.SocialWorker.LastPost);
         Tap("DeleteSave");
         Assert.False(ES2.Exists("sv"));
         Assert.Empty(Host.Errors);

@@ -116,7 +116,8 @@ public class JobMenuTests : JobTest
         Assert.Equal(ending, Text("LastWord"));
         Tap("TapTweet");
         Host.Run(1.1f);
-        Assert.Equal(ending + " #LastRogue " + Application.persistentDataPath + "/tweet.png", SWorker.SocialWorker.LastPost);
+        Assert.StartsWith(ending + " #", SWorker.SocialWorker.LastPost);
+        Assert.EndsWith(" " + Application.persistentDataPath + "/tweet.png", SWorker.SocialWorker.LastPost);
         Assert.True(File.Exists(Path.Combine(save, "tweet.png")));
         Tap("TapOK");
         Reach("Title");

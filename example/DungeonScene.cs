@@ -16,12 +16,11 @@ public static class DungeonScene
         var prefabs = Ui.PrefabRoot().transform;
 
         // the follow camera sees the floor and carries the raycaster that lets cells be tapped
-        var cam = Ui.Add<Camera>("MainCamera");
-        cam.gameObject.tag = "MainCamera";
+        var cam = Scenes.MainCamera();
         cam.transform.position = new Vector3(0, 5, -7);
-        var follow = cam.gameObject.AddComponent<FollowCamera>();
-        var raycaster = cam.gameObject.AddComponent<PhysicsRaycaster>();
-        var camCtr = cam.gameObject.AddComponent<CameraCtr>();
+        var follow = cam.AddComponent<FollowCamera>();
+        var raycaster = cam.AddComponent<PhysicsRaycaster>();
+        var camCtr = cam.AddComponent<CameraCtr>();
         camCtr.dungeonLookMode = true;
         camCtr.followCamera = follow;
         var uiCam = Ui.Add<Camera>("UICamera");
@@ -213,7 +212,7 @@ public static class DungeonScene
         var tg = Ui.Tgl("Reward", parent);
         var e = tg.gameObject.AddComponent<EquippableTgl>();
         e.bg = tg.gameObject.AddComponent<Image>();
-        e.bgList = Enumerable.Range(1, 4).Select(i => Ui.Spr("Rarity" + i)).ToList();
+        e.bgList = Scenes.Sprites("Rarity", 4);
         e.img = Ui.Img("Item", tg.transform);
         e.img.gameObject.SetActive(false);
         var r = tg.gameObject.AddComponent<TreasureTgl>();

@@ -115,8 +115,7 @@ public static class Scenes
     // ---- Title: make a hero ----
     static void Title()
     {
-        var cam = Camera(out var camGo);
-        var ctr = camGo.AddComponent<CameraCtr>();
+        var ctr = MainCamera().AddComponent<CameraCtr>();
         ctr.defaultCameraPos = Ui.Go("CameraPos").transform;
         ctr.defaultCameraPos.position = new Vector3(0, 2, -6);
         ctr.startLookTarget = Ui.Go("StartLook");
@@ -179,18 +178,17 @@ public static class Scenes
         return tg.gameObject;
     }
 
-    static Camera Camera(out GameObject go)
+    internal static GameObject MainCamera()
     {
-        var cam = Ui.Add<Camera>("MainCamera");
-        cam.gameObject.tag = "MainCamera";
-        go = cam.gameObject;
-        return cam;
+        var go = Ui.Add<Camera>("MainCamera").gameObject;
+        go.tag = "MainCamera";
+        return go;
     }
 
     // ---- Home: the menu with its four panels ----
     static void Home()
     {
-        Camera(out var camGo);
+        var camGo = MainCamera();
         var sky = camGo.AddComponent<Skybox>();
         var center = Ui.Go("HomeCenter");
         camGo.transform.position = new Vector3(0, 2, -8);
@@ -252,7 +250,7 @@ public static class Scenes
         Ui.Label(go.transform, "GO");
     }
 
-    static List<Sprite> Sprites(string name, int n) => Enumerable.Range(1, n).Select(i => Ui.Spr(name + i)).ToList();
+    internal static List<Sprite> Sprites(string name, int n) => Enumerable.Range(1, n).Select(i => Ui.Spr(name + i)).ToList();
 
     static EquippableTgl Equippable(GameObject go)
     {
@@ -357,7 +355,7 @@ public static class Scenes
         var pb = Ui.Btn("PurchaseBtn", Ui.PrefabRoot().transform).gameObject.AddComponent<PurchaseBtn>();
         pb.GetComponent<Button>().onClick.AddListener(pb.Tap);
         pb.content = Ui.Tmp("Content", pb.transform);
-        pb.price = Ui.Txt("Price", pb.transform);
+        pb.price = Ui.Add<Text>("Price", pb.transform);
         s.pointBtnPrefab = pb.gameObject;
         Ui.Btn("Retire", t, s.Retire);
         Ui.Btn("Help", t, s.Help);
@@ -374,7 +372,7 @@ public static class Scenes
     // ---- Score: the end of a run ----
     static void Score()
     {
-        Camera(out _);
+        MainCamera();
         var canvas = Ui.Go("Canvas").transform;
         var sc = Ui.Add<ScoreMgr>("ScoreMgr", canvas);
         var t = sc.transform;

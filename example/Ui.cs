@@ -36,17 +36,16 @@ public static class Ui
         return t;
     }
 
-    public static Slider Sld(string name, Transform parent, float min = 0, float max = 1, UnityAction<float> onChange = null)
+    public static Slider Sld(string name, Transform parent, float min, float max, UnityAction<float> onChange)
     {
         var s = Add<Slider>(name, parent);
         s.minValue = min;
         s.maxValue = max;
-        if (onChange != null) s.onValueChanged.AddListener(onChange);
+        s.onValueChanged.AddListener(onChange);
         return s;
     }
 
     public static TextMeshProUGUI Tmp(string name, Transform parent) => Add<TextMeshProUGUI>(name, parent);
-    public static Text Txt(string name, Transform parent) => Add<Text>(name, parent);
     public static Image Img(string name, Transform parent, Sprite sprite = null)
     {
         var i = Add<Image>(name, parent);

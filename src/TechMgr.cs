@@ -36,7 +36,7 @@ public class TechMgr {
 	}
 
 	/// <summary>
-	/// The value of a PlayerGenTech or an AddDay tech is the amount it adds.
+	/// The value of a PlayerGenTech is the amount it adds.
 	/// </summary>
 	int PlayerGenValue(PlayerGenTech.Kind kind) {
 		return learned.OfType<PlayerGenTech>().Where(z => z.kind == kind).Sum(z => z.value);

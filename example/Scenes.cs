@@ -346,8 +346,8 @@ public static class Scenes
         s.jpTgl = Ui.Tgl("OnvalueChangeJP", lang.transform, lang, s.OnvalueChangeJP);
         s.enTgl = Ui.Tgl("OnvalueChangeEN", lang.transform, lang, s.OnvalueChangeEN);
         // a volume is applied and kept when the slider is let go
-        s.bgm = Ui.Sld("PointerUpBGMSlider", t, 0, 1, _ => s.PointerUpBGMSlider());
-        s.se = Ui.Sld("PointerUpSESlider", t, 0, 1, _ => s.PointerUpSESlider());
+        s.bgm = Ui.Sld("PointerUpBGMSlider", t, 0, 1, null, s.PointerUpBGMSlider);
+        s.se = Ui.Sld("PointerUpSESlider", t, 0, 1, null, s.PointerUpSESlider);
         s.pointTxt = Ui.Tmp("Point", t);
         s.userId = Ui.Tmp("UserId", t);
         s.versionTxt = Ui.Tmp("Version", t);

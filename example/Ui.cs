@@ -5,6 +5,7 @@ using System.Reflection;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 public static class Ui
@@ -36,12 +37,14 @@ public static class Ui
         return t;
     }
 
-    public static Slider Sld(string name, Transform parent, float min, float max, UnityAction<float> onChange)
+    // onChange runs on every value change, onUp when the slider is let go (an EventTrigger's PointerUp in the scene)
+    public static Slider Sld(string name, Transform parent, float min, float max, UnityAction<float> onChange, UnityAction onUp = null)
     {
         var s = Add<Slider>(name, parent);
         s.minValue = min;
         s.maxValue = max;
-        s.onValueChanged.AddListener(onChange);
+        if (onChange != null) s.onValueChanged.AddListener(onChange);
+        if (onUp != null) s.gameObject.AddComponent<PointerUpTrigger>().onUp = onUp;
         return s;
     }
 
@@ -109,4 +112,10 @@ public static class Ui
     // Blank placeholder art and sound, named as the data names them.
     public static Sprite Spr(string name) => new Sprite { name = name };
     public static AudioClip Clip(string name) => new AudioClip { name = name };
+}
+
+public class PointerUpTrigger : MonoBehaviour, IPointerUpHandler
+{
+    public UnityAction onUp;
+    public void OnPointerUp(PointerEventData eventData) => onUp();
 }

@@ -150,6 +150,7 @@ public class JobMenuTests : JobTest
         Tap("OK");
         Host.Run(1.5f);
         Reach("Home");
+        Open("SettingTab"); // while the music fades in: nothing is saved
         Assert.Equal(GameMgr.BASEDAY, ES2.Load<int>(SaveMgr.DAY)); // to the last day
         Assert.Equal(new[] { 0.25f, 0.5f }, ES2.Load<List<float>>(SaveMgr.VOLUME));
         Relaunch(); // the volumes and language are kept

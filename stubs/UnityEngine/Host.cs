@@ -111,6 +111,7 @@ namespace UnityEngine
 
         static bool Handler(IEnumerable<Component> comps) => comps.Any(c => c is IPointerClickHandler || c is IPointerDownHandler || c is IPointerUpHandler);
 
+        // moves a slider, then lets it go
         public static bool Set(string name, float value)
         {
             Enter();
@@ -118,6 +119,7 @@ namespace UnityEngine
             if (s == null || !s.IsInteractable()) return false;
             try { s.value = value; }
             catch (Exception e) { Debug.LogException(e); }
+            Click(s.gameObject); // let go
             return true;
         }
 

@@ -138,6 +138,7 @@ public static class DungeonScene
 
         // damage popups and the effects on units
         view.popupDamageParent = Ui.Go("Popups", canvas);
+        view.popupDamageParent.AddComponent<RectTransform>();
         var popup = Ui.Go("PopupDamage", prefabs);
         popup.AddComponent<RectTransform>();
         popup.AddComponent<CanvasGroup>();

@@ -47,7 +47,7 @@ public class ActIcon : MonoBehaviour {
                     img.fillAmount = CurrentCd.Value / act.CD;
                 }
 
-            });
+            }).AddTo(gameObject);
     }
 
     public void ResetCd()

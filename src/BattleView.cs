@@ -134,7 +134,7 @@ public class BattleView : MonoBehaviour {
         var main = RectTransformUtility.WorldToScreenPoint(Camera.main, target.transform.position);
         var pos = new Vector2();
         var rt = g.GetComponent<RectTransform>();
-        RectTransformUtility.ScreenPointToLocalPointInRectangle(rt, main, cam, out pos);
+        RectTransformUtility.ScreenPointToLocalPointInRectangle(popupDamageParent.GetComponent<RectTransform>(), main, cam, out pos);
         // ダメージ表示を1段あげる
         pos.y += 20;
 

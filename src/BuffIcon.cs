@@ -33,7 +33,7 @@ public class BuffIcon : MonoBehaviour {
                     img.fillAmount = RemainTime.Value / effect.affectTime;
                 }
 
-            });
+            }).AddTo(gameObject);
     }
 
     public Sprite GetSprite(string str)

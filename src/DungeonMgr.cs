@@ -81,9 +81,9 @@ public class DungeonMgr : SingletonMonoBehaviour<DungeonMgr>
         }
         catch
         {
-            // Any failure loading or generating ends the run and fades home; the lines after still
-            // run in this frame with whatever dungeon holds.
+            // Any failure loading or generating ends the run and fades home; nothing else is set up.
             EndDungeon();
+            return;
         }
 
         // write file
@@ -231,7 +231,8 @@ public class DungeonMgr : SingletonMonoBehaviour<DungeonMgr>
         var sequence = DOTween.Sequence();
         sequence
             .AppendInterval(0.5f)
-            .AppendCallback(() => mapGenerator.RemovePlayer());
+            .AppendCallback(() => mapGenerator.RemovePlayer())
+            .OnComplete(() => { Destroy(obj); });
         // Depth is raised before the last-floor check, so IsLastFloor receives the floor being
         // entered, not the one left.
         dungeon.depth.Value++;
@@ -497,13 +498,14 @@ public class DungeonMgr : SingletonMonoBehaviour<DungeonMgr>
 
     public void MoveHome()
     {
-        // After the last day the Score fade starts, yet a Home fade is still requested right after
-        // it.
+        // After the last day the run ends on Score instead of Home.
         if (GameMgr.Instance.OverLastDay)
         {
             Initiate.Fade("Score", Color.black, MagicNum.FADETIME);
         }
-
-        Initiate.Fade("Home", Color.black, MagicNum.FADETIME);
+        else
+        {
+            Initiate.Fade("Home", Color.black, MagicNum.FADETIME);
+        }
     }
 }

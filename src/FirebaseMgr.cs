@@ -124,12 +124,14 @@ public class FirebaseMgr : SingletonMonoBehaviour<FirebaseMgr>
             if (task.IsCanceled)
             {
                 Debug.LogError("canceled.");
+                FirebaseDatabase.DefaultInstance.GoOffline();
                 return;
             }
 
             if (task.IsFaulted)
             {
                 Debug.LogError(" an error: " + task.Exception);
+                FirebaseDatabase.DefaultInstance.GoOffline();
                 return;
             }
 
@@ -167,6 +169,7 @@ public class FirebaseMgr : SingletonMonoBehaviour<FirebaseMgr>
             if (t.IsCompleted)
             {
                 print("WritePurchase Finish");
+                FirebaseDatabase.DefaultInstance.GoOffline();
             }
         });
     }
@@ -268,10 +271,11 @@ public class FirebaseMgr : SingletonMonoBehaviour<FirebaseMgr>
                     return;
                 }
 
-                var received = (bool) snapshot.Child("received").Value;
+                // A missing or non-boolean flag counts as taken.
+                var received = snapshot.Child("received").Value as bool? ?? true;
                 if (!received)
                 {
-                    var longPoint = (long) snapshot.Child("val").Value;
+                    var longPoint = Convert.ToInt64(snapshot.Child("val").Value);
                     // Database numbers arrive as long and are narrowed to int.
                     var point = (int) longPoint;
                     ReceivePresent(block, point);

@@ -16,7 +16,7 @@ public class FixedMapMgr : MonoBehaviour {
 		int somebody = SingletonMonoBehaviour<DB>.Instance.FindEnemiesByLv(place.enemyLvs, false, true).PickRandom();
 
 		string[] data = csvs[i].text.TrimEnd('\n').Split('\n');
-		int[,] datas = new int[data.Length, data[0].Length];
+		int[,] datas = new int[data.Length, data[0].Split(',').Length];
 		for (int y = 0; y < data.Length; y++) {
 			string[] letters = data[y].Split(',');
 

@@ -70,7 +70,7 @@ public class PlayerGenMgr : MonoBehaviour {
         var message = LocalizeMgr.Instance.Get("POINT2") + " " + price + "\n" +
         LocalizeMgr.Instance.Get("POINT1") + " " + GameMgr.Instance.point + "\n" +
         LocalizeMgr.Instance.Get("GP2") + " " + rank + "\n" +
-        LocalizeMgr.Instance.Get("GP3") + " " + rank;
+        LocalizeMgr.Instance.Get("GP3") + " " + rankRow._talentMaxLv;
         var con = NortificationMgr.Instance.Confirm(message);
         con.ok.onClick.AddListener(() => {
             // If the points do not cover the price, the old batch and the current selection stay

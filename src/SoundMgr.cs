@@ -33,7 +33,10 @@ public class SoundMgr : SingletonMonoBehaviour<SoundMgr>
     public AudioClip warp;
     public AudioClip walking;
     public AudioClip dropSkill;
-    Coroutine walkc;
+    Coroutine walkc, bgmc;
+    // The volume a fade returns to, taken when no fade is running.
+    float baseBGMVol;
+    bool bgmFading;
 
     public float BGMVolume { get { return audioSources[BGM_SOURCE].volume; } }
     public float SEVolume { get { return audioSources[SE_SOURCE].volume; } }
@@ -117,7 +120,8 @@ public class SoundMgr : SingletonMonoBehaviour<SoundMgr>
         {
             // Unlike the branch above, a bad id is not caught here; bgms[id] throws on the name
             // comparison.
-            StartCoroutine(ChangeBGM(id));
+            if (bgmFading) StopCoroutine(bgmc); else baseBGMVol = audioSources[BGM_SOURCE].volume;
+            bgmc = StartCoroutine(ChangeBGM(id));
         }
     }
 
@@ -127,9 +131,9 @@ public class SoundMgr : SingletonMonoBehaviour<SoundMgr>
 
         // Fade out then in, each over about one second: Lerp's t is elapsed seconds, clamped to 1.
         float startTime = Time.time;
-        // The volume at the start is restored at the end; a second ChangeBGM started mid-fade
-        // would capture a lowered volume.
-        float baseBGMVol = audioSources[BGM_SOURCE].volume;
+        // The volume before the first of overlapping changes is restored at the end; PlayBGM
+        // stops a fade still running before starting the next.
+        bgmFading = true;
         while (true)
         {
             float spentTime = Time.time - startTime;
@@ -151,6 +155,7 @@ public class SoundMgr : SingletonMonoBehaviour<SoundMgr>
             if (audioSources[BGM_SOURCE].volume >= baseBGMVol) break;
             yield return null;
         }
+        bgmFading = false;
     }
 
     // BGM停止用メソッド
@@ -167,8 +172,8 @@ public class SoundMgr : SingletonMonoBehaviour<SoundMgr>
 
     public void PlayWalk()
     {
-        // The previous walking coroutine is not stopped, so calling this twice leaves an older
-        // loop that StopWalk can no longer reach.
+        // The previous walking coroutine is stopped first, so StopWalk always reaches the one loop.
+        StopWalk();
         walkc = StartCoroutine(WalkingSound());
     }
 

@@ -287,8 +287,8 @@ public class StatusCtr : SingletonMonoBehaviour<StatusCtr>
         {
             var eventTglObj = Instantiate(equippableTglPrefab);
             eventTglObj.transform.SetParent(equippableTglParent.transform, false);
-            // Toggles always start grouped; TapAllActOrbTgl ungroups them afterwards for destroy
-            // mode.
+            // Toggles always start grouped; in destroy mode TapAllActOrbTgl or TapSortTgl ungroups
+            // them afterwards.
             eventTglObj.GetComponent<Toggle>().group
                 = equippableTglParent.GetComponent<ToggleGroup>();
             var etc = eventTglObj.GetComponent<EquippableTgl>();
@@ -427,7 +427,10 @@ public class StatusCtr : SingletonMonoBehaviour<StatusCtr>
             return;
         currentSort = sort;
 
-        ShowEquippableTgls(selectedEquippable);
+        // In destroy mode (the orb count shown) the list stays ungrouped with nothing ticked.
+        var destroyMode = actOrbNum.gameObject.activeSelf;
+        ShowEquippableTgls(selectedEquippable, !destroyMode);
+        if (destroyMode) ChangeEquipOrDestroyBtnMode(false);
     }
 
     bool IsEquipment()

@@ -15,8 +15,8 @@ public class TextLocalizer : MonoBehaviour{
         }
         text.text = SingletonMonoBehaviour<LocalizeMgr>.Instance.Get(id);
 
-        // Zero keeps the font size set in the scene.
-        if(enFontSize != 0){
+        // Zero, or Japanese text, keeps the font size set in the scene.
+        if(enFontSize != 0 && !SingletonMonoBehaviour<LocalizeMgr>.Instance.IsJP){
             text.fontSize = enFontSize;
         }
     }

@@ -54,6 +54,8 @@ public class JobMenuTests : JobTest
         Assert.True(ES2.Load<List<ActOrb>>(SaveMgr.EQUIPACT).Single(o => o.act.id == 12).favorite);
         Tap("TapAllActOrbTgl"); // destroy mode: tick orbs
         Assert.Equal("3/100", Text("ActOrbNum"));
+        Tap("SortNew");
+        Assert.DoesNotContain(Listed(), t => t.GetComponent<UnityEngine.UI.Toggle>().isOn); // still nothing ticked
         Listed().ForEach(Tap);
         Tap("Equip");
         Tap("OK");

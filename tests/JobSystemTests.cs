@@ -51,6 +51,10 @@ public class JobSystemTests : JobTest
         Assert.Equal("静かな森", Text("PlaceName"));
         Assert.Equal("マップ", Host.Active<TMPro.TextMeshProUGUI>().First(t => t.transform.parent.name == "MapTab").text);
         Assert.Equal("Not found", LocalizeMgr.Instance.Get("NO SUCH WORD"));
+        var label = Ui.Label(new GameObject("Texts").transform, "TT");
+        label.GetComponent<TextLocalizer>().enFontSize = 20;
+        Host.Tick(1f / 30);
+        Assert.Equal(36, label.fontSize); // the English size is for English text
         Assert.Empty(Host.Errors);
     }
 

@@ -333,7 +333,7 @@ public class JobFightTests : JobTest
         var manual = bm.playerActIconManualParent.GetComponentsInChildren<ActIcon>(); // Power Strike, Guard Up, Heal, Meditate
         int sp = Player.CurrentSP.Value, hp = Player.CurrentHP.Value;
         Tap(manual[1]);
-        Assert.Single(Host.Active<BuffIcon>());
+        var buff = Host.Active<BuffIcon>().Single();
         Tap(manual[2]);
         Assert.Equal(Math.Min(Player.HP, hp + (int)(Player.HP * manual[2].act.VAL)), Player.CurrentHP.Value);
         Tap(manual[0]);
@@ -346,6 +346,9 @@ public class JobFightTests : JobTest
         Assert.Equal(1, Gm.defeatEnemy);
         Assert.True(Until(() => !Shown("BattlePanel")));
         Assert.Empty(Host.Active<BuffIcon>());
+        var left = buff.RemainTime.Value;
+        Host.Run(1);
+        Assert.Equal(left, buff.RemainTime.Value); // its countdown ends with it
 
         Assert.True(WalkTo(() => At(NearestEnemy()), () => Fighting));
         Tap(bm.playerActIconManualParent.GetComponentInChildren<ActIcon>()); // 3 SP left

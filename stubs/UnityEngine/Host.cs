@@ -32,7 +32,11 @@ namespace UnityEngine
 
         public static void Register(string scene, Action build) => Engine.builders[scene] = build;
 
-        static void Enter() => SynchronizationContext.SetSynchronizationContext(Engine.context);
+        static void Enter()
+        {
+            Engine.thread = Thread.CurrentThread;
+            SynchronizationContext.SetSynchronizationContext(Engine.context);
+        }
 
         public static void Tick(float dt)
         {

@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 
 namespace UnityEngine
 {
@@ -47,6 +48,7 @@ namespace UnityEngine
 
         public void SetActive(bool value)
         {
+            if (Thread.CurrentThread != Engine.thread) throw new InvalidOperationException("SetActive can only be called from the main thread.");
             if (self == value) return;
             bool was = activeInHierarchy;
             self = value;

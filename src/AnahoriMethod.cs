@@ -25,7 +25,7 @@ public class AnahoriMethod{
 	}
 
 	void Dig(int x,int y){
-		cells [x, y] = 1;
+		cells [x, y] = Map.NODE;
 		var rand = new List<Vector2>(){
 			new Vector2(-1, 0), new Vector2(1, 0), new Vector2(0, -1), new Vector2(0, 1)
 		};
@@ -42,11 +42,11 @@ public class AnahoriMethod{
 				continue;
 			}
 			// 掘り済みだったら無視
-			if (cells[tx, ty] != 0){
+			if (cells[tx, ty] != Map.EMPTY){
 				continue;
 			}
 			// 移動方向×１も掘る
-			cells[x + dirX, y + dirY] = 1;
+			cells[x + dirX, y + dirY] = Map.NODE;
 			// Recursion depth can grow to the number of carved cells.
 			Dig(tx, ty);
 		}

@@ -10,7 +10,7 @@ public class Bootstrap : SingletonMonoBehaviour<Bootstrap> {
         // Dungeon, otherwise Home.
         if (!ES2.Exists("sv"))
         {
-            SceneManager.LoadScene("Dungeon");
+            SceneManager.LoadScene(MagicNum.SceneDungeon);
         }
         else if (!ES2.Exists(SaveMgr.JOBID))
         {
@@ -18,11 +18,11 @@ public class Bootstrap : SingletonMonoBehaviour<Bootstrap> {
         }
         else if (ES2.Exists(SaveMgr.DUNGEON))
         {
-            SceneManager.LoadScene("Dungeon");
+            SceneManager.LoadScene(MagicNum.SceneDungeon);
         }
         else
         {
-            SceneManager.LoadScene("Home");
+            SceneManager.LoadScene(MagicNum.SceneUI);
         }
     }
 }

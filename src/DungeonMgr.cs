@@ -505,7 +505,7 @@ public class DungeonMgr : SingletonMonoBehaviour<DungeonMgr>
         }
         else
         {
-            Initiate.Fade("Home", Color.black, MagicNum.FADETIME);
+            Initiate.Fade(MagicNum.SceneUI, Color.black, MagicNum.FADETIME);
         }
     }
 }

@@ -38,10 +38,10 @@ public class FixedMapMgr : MonoBehaviour {
 					} else if (target >= 4) {
 						enemyPositions.Add(new EnemyPosition(new Vector2(y, x), target, 0));
 					}
-					datas[y, x] = 1;
+					datas[y, x] = Map.NODE;
 				}
 				else {
-					datas[y, x] = 0;
+					datas[y, x] = Map.EMPTY;
 				}
 			}
 		}

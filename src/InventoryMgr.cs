@@ -71,7 +71,7 @@ public class InventoryMgr : MonoBehaviour {
 
 	public bool IsOverweightActOrbs {
 		get {
-			return ActOrbs.Count() > 100;
+			return ActOrbs.Count() > MagicNum.ActOrbMaxNum;
 		}
 	}
 

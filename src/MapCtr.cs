@@ -121,7 +121,7 @@ public class MapCtr : SingletonMonoBehaviour<MapCtr> {
 			}
 			SaveMgr.Instance.DeleteDungeon();
 			GameMgr.Instance.selectedPlace = currentPlace;
-			Initiate.Fade("Dungeon", Color.black, MagicNum.FADETIME);
+			Initiate.Fade(MagicNum.SceneDungeon, Color.black, MagicNum.FADETIME);
 		}
 	}
 

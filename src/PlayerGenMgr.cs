@@ -191,7 +191,7 @@ public class PlayerGenMgr : MonoBehaviour {
             GameMgr.Instance.core = core;
             SaveMgr.Instance.SavePlayer();
             SaveMgr.Instance.SaveTotalExp();
-            Initiate.Fade("Home", Color.black, MagicNum.FADETIME);
+            Initiate.Fade(MagicNum.SceneUI, Color.black, MagicNum.FADETIME);
         }
     }
 }

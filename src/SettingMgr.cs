@@ -77,7 +77,7 @@ public class SettingMgr : SingletonMonoBehaviour<SettingMgr> {
             con.ok.onClick.AddListener(() => {
                 GameMgr.Instance.GoLastDay();
                 SaveMgr.Instance.SaveDay();
-                Initiate.Fade("Home", Color.black, MagicNum.FADETIME);
+                Initiate.Fade(MagicNum.SceneUI, Color.black, MagicNum.FADETIME);
             });
         }
         else {

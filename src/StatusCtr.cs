@@ -258,7 +258,7 @@ public class StatusCtr : SingletonMonoBehaviour<StatusCtr>
 
             // Shown as count over 100, e.g. "37/100".
             actOrbNum.text = GameMgr.Instance.im.ActOrbs.Count()
-                             + "/" + 100;
+                             + "/" + MagicNum.ActOrbMaxNum;
             actOrbNum.gameObject.SetActive(true);
         }
         else

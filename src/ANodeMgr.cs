@@ -18,14 +18,14 @@ public class ANodeMgr : MonoBehaviour {
 		foreach (ANode childNode in nodes) {
 			// Neighbours are found by exact position match one unit away at y = 0, so only nodes
 			// on whole-unit steps at height zero link up. Each node is compared with every node.
-			var rand = new List<Vector3>(){
+			var neighborPositions = new List<Vector3>(){
 				new Vector3(childNode.transform.position.x-1.0F,0.0F,childNode.transform.position.z),
 				new Vector3(childNode.transform.position.x+1.0F,0.0F,childNode.transform.position.z),
 				new Vector3(childNode.transform.position.x,0.0F,childNode.transform.position.z-1.0F),
 				new Vector3(childNode.transform.position.x,0.0F,childNode.transform.position.z+1.0F)
 			};
 			foreach (ANode one in nodes) {
-				if (rand.Contains (one.transform.position)) {
+				if (neighborPositions.Contains (one.transform.position)) {
 					childNode.SetNeighbors (one);
 				}
 			}

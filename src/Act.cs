@@ -173,17 +173,17 @@ public class Act
     {
         get
         {
-            Sprite sp = null;
+            Sprite sprite = null;
             // A failed lookup is swallowed and the sprite stays null.
             try
             {
-                sp = ImageMgr.Instance.FindActByString(img);
+                sprite = ImageMgr.Instance.FindActByString(img);
             }
             catch (Exception)
             {
             }
 
-            return sp;
+            return sprite;
         }
     }
 

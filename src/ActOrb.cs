@@ -64,9 +64,9 @@ public class ActOrb : Equippable
     /// <summary>
     /// Rarity is written to both the orb and its Act so the tooltip colour matches.
     /// </summary>
-    void Init(Act r, Equippable.Rarity rare, List<ActEffect> efs, int equipSlot = 0)
+    void Init(Act newAct, Equippable.Rarity rare, List<ActEffect> efs, int equipSlot = 0)
     {
-        act = r;
+        act = newAct;
 
         rarity = rare;
         act.rarity = rare;

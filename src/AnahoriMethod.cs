@@ -26,13 +26,13 @@ public class AnahoriMethod{
 
 	void Dig(int x,int y){
 		cells [x, y] = Map.NODE;
-		var rand = new List<Vector2>(){
+		var directions = new List<Vector2>(){
 			new Vector2(-1, 0), new Vector2(1, 0), new Vector2(0, -1), new Vector2(0, 1)
 		};
 		// Sorting by fresh Guids shuffles the four directions for each cell.
-		rand = rand.OrderBy(d => Guid.NewGuid()).ToList();
+		directions = directions.OrderBy(d => Guid.NewGuid()).ToList();
 
-		foreach (var d in rand){
+		foreach (var d in directions){
 			int dirX = (int)d.x;
 			int dirY = (int)d.y;
 			// 移動方向×２の位置を調べて範囲外なら無視

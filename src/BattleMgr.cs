@@ -87,8 +87,8 @@ public class BattleMgr : MonoBehaviour
   void InitActIcon(Unit actor, Unit target, GameObject prefab, GameObject autoParent, GameObject manualParent = null)
   {
     foreach (var act in actor.Acts) {
-      var icourPrefab = Instantiate(prefab);
-      var icon = icourPrefab.GetComponent<ActIcon>();
+      var iconObj = Instantiate(prefab);
+      var icon = iconObj.GetComponent<ActIcon>();
       icon.Init(act);
       var parent = act.isAuto ? autoParent : manualParent;
       // Manual icons go under manualParent, so a caller that omits it must give the actor only
@@ -96,8 +96,8 @@ public class BattleMgr : MonoBehaviour
       if (!act.isAuto) {
         icon.CurrentCd.Value = icon.act.CD;
       }
-      icourPrefab.transform.SetParent(parent.transform, false);
-      icourPrefab.transform.rotation = Quaternion.Euler(0, 0, Random.Range(-15f, 15f));
+      iconObj.transform.SetParent(parent.transform, false);
+      iconObj.transform.rotation = Quaternion.Euler(0, 0, Random.Range(-15f, 15f));
       icon.btn.OnClickAsObservable().Subscribe(_ => {
         if (icon.OnEnableAct.Value) {
           // SP is spent only on tap; auto acts fire without checking or spending SP.
@@ -107,11 +107,11 @@ public class BattleMgr : MonoBehaviour
             SingletonMonoBehaviour<NortificationMgr>.Instance.Nortify(SingletonMonoBehaviour<LocalizeMgr>.Instance.Get("NOTSP"));
           }
         }
-      }).AddTo(icourPrefab);
+      }).AddTo(iconObj);
       icon.OnEnableAct.Where(x => icon.act.isAuto && x).Subscribe(x => {
         DoAct(actor, target, icon);
-      }).AddTo(icourPrefab);
-      actIcons.Add(icourPrefab);
+      }).AddTo(iconObj);
+      actIcons.Add(iconObj);
     }
   }
 
@@ -217,15 +217,15 @@ public class BattleMgr : MonoBehaviour
     if (actor.statusEffects.Any(z => z.effect.kind == act.statusEffect.effect.kind)) {
       return;
     }
-    var se = Instantiate(buffIconPrefab);
-    se.transform.SetParent(buffParent.transform, false);
-    var buff = se.GetComponent<BuffIcon>();
+    var buffObj = Instantiate(buffIconPrefab);
+    buffObj.transform.SetParent(buffParent.transform, false);
+    var buff = buffObj.GetComponent<BuffIcon>();
     var statusEffect = act.statusEffect;
     buff.Init(statusEffect);
     statusEffect.icon = buff;
     buff.OnDisableBuff.Where(z => z).Subscribe(z => {
       RemoveBuff(actor, statusEffect);
-    }).AddTo(se);
+    }).AddTo(buffObj);
     actor.statusEffects.Add(statusEffect);
     StartCoroutine(Enhancer.DelayMethod(this, 0.2f, () => {
       view.PopupDamage(actor, 0, act.name, 0.6f);
@@ -279,17 +279,17 @@ public class BattleMgr : MonoBehaviour
     physicsRaycaster.enabled = !isOn;
     battlePanel.SetActive(isOn);
     CanvasGroup cg = battlePanel.GetComponent<CanvasGroup>();
-    float a;
+    float alpha;
     if (isOn) {
       // The panel is enabled before fading, including on exit, so it stays active at alpha 0 once
       // the fade ends.
       cg.alpha = 0f;
-      a = 1f;
+      alpha = 1f;
     } else {
       cg.alpha = 1f;
-      a = 0f;
+      alpha = 0f;
     } 
-    battlePanel.GetComponent<CanvasGroup>().DOFade(a, 1f)
+    battlePanel.GetComponent<CanvasGroup>().DOFade(alpha, 1f)
       .SetEase(Ease.OutCirc);
   }
 
@@ -327,8 +327,8 @@ public class BattleMgr : MonoBehaviour
     }
     view.SetDefeatEnemyExpTxt(gottenExp, gottenExp - enemy.Exp);
     view.SetExpBar(playerUnit.core);
-    var a = enemy.IsElite ? MagicNum.EliteEnemyActOrbDrop : MagicNum.NormalEnemyActOrbDrop;
-    var rate = a + GameMgr.Instance.TotalDungeonEffectByKind(Effect.Kind.SkillOrbAdd) / 100f;
+    var dropRate = enemy.IsElite ? MagicNum.EliteEnemyActOrbDrop : MagicNum.NormalEnemyActOrbDrop;
+    var rate = dropRate + GameMgr.Instance.TotalDungeonEffectByKind(Effect.Kind.SkillOrbAdd) / 100f;
     // No skill orb can drop on the last day.
     if (!GameMgr.Instance.IsLastDay && ProbCalc.Judge(rate)) {
       SingletonMonoBehaviour<DungeonMgr>.Instance.dungeon.actOrbNum.Value += 1;

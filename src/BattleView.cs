@@ -131,23 +131,23 @@ public class BattleView : MonoBehaviour {
         var cam = DungeonMgr.Instance.uiCam;
         // World position to screen through the main camera, then to local UI space through the UI
         // camera.
-        var main = RectTransformUtility.WorldToScreenPoint(Camera.main, target.transform.position);
+        var screenPos = RectTransformUtility.WorldToScreenPoint(Camera.main, target.transform.position);
         var pos = new Vector2();
         var rt = g.GetComponent<RectTransform>();
-        RectTransformUtility.ScreenPointToLocalPointInRectangle(popupDamageParent.GetComponent<RectTransform>(), main, cam, out pos);
+        RectTransformUtility.ScreenPointToLocalPointInRectangle(popupDamageParent.GetComponent<RectTransform>(), screenPos, cam, out pos);
         // ダメージ表示を1段あげる
         pos.y += 20;
 
         rt.localPosition = pos;
 
         // ブレを入れて、色々とアニメしながら消す
-        Vector2 p2 = pos;
+        Vector2 endPos = pos;
         // Integer Range excludes the max: x shifts -30 to 29, y rises 30 to 59.
-        p2.x += Random.Range(-30, 30);
-        p2.y += Random.Range(30, 60);
+        endPos.x += Random.Range(-30, 30);
+        endPos.y += Random.Range(30, 60);
 
         Sequence vis = DOTween.Sequence();
-        vis.Append(rt.DOLocalMove(p2, 0.1f).SetEase(Ease.InOutCirc));
+        vis.Append(rt.DOLocalMove(endPos, 0.1f).SetEase(Ease.InOutCirc));
         vis.Join(rt.DOShakeScale(fontSize, 1, 10));
         
         // The first step lasts as long as the shake (fontSize seconds). The popup is destroyed

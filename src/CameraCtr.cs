@@ -45,8 +45,8 @@ public class CameraCtr : SingletonMonoBehaviour<CameraCtr>
   public void LookPlayer()
   {
     var p = DungeonMgr.Instance.mapGenerator.GetPlayer;
-    var d = DOTween.Sequence();
-    d.Append(transform.DOLookAt(p.transform.position, 3f));
-    d.AppendCallback(() => followCamera.target = p.transform);
+    var sequence = DOTween.Sequence();
+    sequence.Append(transform.DOLookAt(p.transform.position, 3f));
+    sequence.AppendCallback(() => followCamera.target = p.transform);
   }
 }

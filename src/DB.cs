@@ -78,14 +78,14 @@ public class DB : SingletonMonoBehaviour<DB>
         // Any talent at or below the rolled rarity and the given rank can be picked; if none
         // qualify, the pick falls back to rarity 1 only.
         int rarity = ProbCalc.RarityTalent();
-        var rtl = talentDB.Rows.Where(z => (z._rarity <= rarity && z._rank <= rank));
-        if (rtl.Count() <= 0)
+        var candidates = talentDB.Rows.Where(z => (z._rarity <= rarity && z._rank <= rank));
+        if (candidates.Count() <= 0)
         {
-            rtl = talentDB.Rows.Where(z => (z._rarity == 1 && z._rank <= rank));
+            candidates = talentDB.Rows.Where(z => (z._rarity == 1 && z._rank <= rank));
         }
         // If no rarity-1 talent has a rank at or below the given rank either, PickRandom gets an
         // empty sequence.
-        return new Talent(rtl.PickRandom());
+        return new Talent(candidates.PickRandom());
     }
     public PlayerDBRow FindJob(int id){
         return playerDB.Rows.FirstOrDefault(z => z._uid == id);
@@ -128,24 +128,24 @@ public class DB : SingletonMonoBehaviour<DB>
 
     public Tech FindTech(int id)
     {
-        var t = techDB.Rows.FirstOrDefault(z => z._uid == id);
-        if (t == null)
+        var row = techDB.Rows.FirstOrDefault(z => z._uid == id);
+        if (row == null)
         {
             MonoBehaviour.print("Not found tech ID:" + id);
         }
 
-        return Tech.Gen(t);
+        return Tech.Gen(row);
     }
 
     public List<Tech> FindAllTech()
     {
-        List<Tech> l = new List<Tech>();
+        List<Tech> techs = new List<Tech>();
         foreach (var r in techDB.Rows)
         {
             var ts = Tech.Gen(r);
-            l.Add(ts);
+            techs.Add(ts);
         }
-        return l;
+        return techs;
     }
 
     public EquipDBRow GenEquip(int id)
@@ -179,13 +179,13 @@ public class DB : SingletonMonoBehaviour<DB>
 
     public List<ActOrb> GenAllActOrbs()
     {
-        List<ActOrb> l = new List<ActOrb>();
+        List<ActOrb> orbs = new List<ActOrb>();
         var rows = actDB.Rows.Where(z => 0 < z._dropEnemyLv);
         foreach (var r in rows)
         {
-            l.Add(new ActOrb(r._uid));
+            orbs.Add(new ActOrb(r._uid));
         }
-        return l;
+        return orbs;
     }
 
     public Act GenAct(int id)

@@ -147,16 +147,16 @@ public class DebugCtr : MonoBehaviour {
   public int AllKillSameFloorEnemy()
   {
     var totalExp = 0;
-    var total = 0; 
+    var killedCount = 0; 
     foreach (var e in objectParent.transform.GetComponentsInChildren<EnemyUnit>()) {
       var row = DB.Instance.FindEnemy(e.enemyPosition.enemyId);
       totalExp += row._exp;
-      ++total; 
+      ++killedCount; 
       Destroy(e.gameObject);
     }
     SingletonMonoBehaviour<GameMgr>.Instance.core.AddExp(totalExp);
     SingletonMonoBehaviour<DungeonMgr>.Instance.battleMgr.view.SetExpBar(SingletonMonoBehaviour<GameMgr>.Instance.core);
-    print("Killed count:" + total + " EXP" + ":" + totalExp);
+    print("Killed count:" + killedCount + " EXP" + ":" + totalExp);
     SingletonMonoBehaviour<SaveMgr>.Instance.SaveTotalExp();
     return totalExp;
   }
@@ -164,10 +164,10 @@ public class DebugCtr : MonoBehaviour {
   public void AddExpInAllMap()
   {
     var place = SingletonMonoBehaviour<DungeonMgr>.Instance.dungeon.place;
-    var a = AllKillSameFloorEnemy();
+    var floorExp = AllKillSameFloorEnemy();
     // The current floor was already granted, so only depth - 1 more floors are added: 100 exp at
     // depth 5 adds 400.
-    var exp = (a * place.depth) - a;
+    var exp = (floorExp * place.depth) - floorExp;
     print("All Killed EXP" + ":" + exp);
     SingletonMonoBehaviour<GameMgr>.Instance.core.AddExp(exp);
     SingletonMonoBehaviour<SaveMgr>.Instance.SaveTotalExp();
@@ -191,8 +191,8 @@ public class DebugCtr : MonoBehaviour {
   {
     var place = SingletonMonoBehaviour<DungeonMgr>.Instance.dungeon.place;
     // Integer division: treasureNum 4 gives 2, so the average per floor rounds down.
-    var t = (1 + place.treasureNum) / 2;
-    var all = place.depth * t;
+    var treasuresPerFloor = (1 + place.treasureNum) / 2;
+    var all = place.depth * treasuresPerFloor;
     // Both parts are truncated, so normal plus rare can be one less than all.
     var normal = (int)(all * (1 - MagicNum.RareTreasureAppear));
     var rare = (int)(all * MagicNum.RareTreasureAppear);
@@ -250,9 +250,9 @@ public class DebugCtr : MonoBehaviour {
     SingletonMonoBehaviour<SaveMgr>.Instance.SavePoint();
   }
 
-  public void AddDay(int z)
+  public void AddDay(int days)
   {
-    SingletonMonoBehaviour<GameMgr>.Instance.day += z;
+    SingletonMonoBehaviour<GameMgr>.Instance.day += days;
     SingletonMonoBehaviour<SaveMgr>.Instance.SaveDay();
   }
 

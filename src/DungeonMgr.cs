@@ -390,18 +390,18 @@ public class DungeonMgr : SingletonMonoBehaviour<DungeonMgr>
         pos.z = 10;
         var orb = Instantiate(lightOrbPrefab);
         orb.transform.position = pos;
-        Transform targetPos;
+        Transform target;
         if (moveToTargetId == 1)
         {
-            targetPos = battleMgr.view.treasureNum.transform;
+            target = battleMgr.view.treasureNum.transform;
         }
         else if (moveToTargetId == 2)
         {
-            targetPos = battleMgr.view.rareTreasureNum.transform;
+            target = battleMgr.view.rareTreasureNum.transform;
         }
         else
         {
-            targetPos = battleMgr.view.actOrbNum.transform;
+            target = battleMgr.view.actOrbNum.transform;
         }
 
         var main = orb.GetComponent<ParticleSystem>().main;
@@ -409,7 +409,7 @@ public class DungeonMgr : SingletonMonoBehaviour<DungeonMgr>
         // three colours.
         main.startColor = orbColors[moveToTargetId - 1];
 
-        var p = targetPos.position;
+        var p = target.position;
         p.x -= 0.07f;
         p.z = 10;
         var sequence = DOTween.Sequence();

@@ -41,8 +41,8 @@ public class EquippableTgl : MonoBehaviour {
 
             //お気に入りを反映させる
             if(fav != null && equippable is ActOrb){
-                ActOrb e2 = (ActOrb)equippable;
-                fav.SetActive(e2.favorite);
+                ActOrb orb = (ActOrb)equippable;
+                fav.SetActive(orb.favorite);
             }
         }
 

@@ -213,8 +213,8 @@ public class FirebaseMgr : SingletonMonoBehaviour<FirebaseMgr>
 
         firstConnect = false;
 
-        DatabaseReference DatabaseReference = FirebaseDatabase.DefaultInstance.GetReference("setting/ban");
-        DatabaseReference.GetValueAsync().ContinueWith(task =>
+        DatabaseReference banRef = FirebaseDatabase.DefaultInstance.GetReference("setting/ban");
+        banRef.GetValueAsync().ContinueWith(task =>
         {
             if (task.IsCanceled)
             {
@@ -244,8 +244,8 @@ public class FirebaseMgr : SingletonMonoBehaviour<FirebaseMgr>
         // The blocker stays up until every path of the lookup ends, preventing repeated taps
         // during the request.
         block.SetActive(true);
-        DatabaseReference DatabaseReference = FirebaseDatabase.DefaultInstance.GetReference("present/" + user.uid);
-        DatabaseReference.GetValueAsync().ContinueWith(task =>
+        DatabaseReference presentRef = FirebaseDatabase.DefaultInstance.GetReference("present/" + user.uid);
+        presentRef.GetValueAsync().ContinueWith(task =>
         {
             if (task.IsCanceled)
             {

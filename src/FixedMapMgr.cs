@@ -12,16 +12,16 @@ public class FixedMapMgr : MonoBehaviour {
 		List<EnemyPosition> enemyPositions = new List<EnemyPosition>();
 		List<TreasurePosition> treasurePositions = new List<TreasurePosition>();
 		List<int> enemyIds = SingletonMonoBehaviour<DB>.Instance.FindEnemiesByLv(place.enemyLvs, false, false);
-		List<int> bossIds = SingletonMonoBehaviour<DB>.Instance.FindEnemiesByLv(place.enemyLvs, true, false);
-		int somebody = SingletonMonoBehaviour<DB>.Instance.FindEnemiesByLv(place.enemyLvs, false, true).PickRandom();
+		List<int> eliteIds = SingletonMonoBehaviour<DB>.Instance.FindEnemiesByLv(place.enemyLvs, true, false);
+		int bossId = SingletonMonoBehaviour<DB>.Instance.FindEnemiesByLv(place.enemyLvs, false, true).PickRandom();
 
-		string[] data = csvs[i].text.TrimEnd('\n').Split('\n');
-		int[,] datas = new int[data.Length, data[0].Split(',').Length];
-		for (int y = 0; y < data.Length; y++) {
-			string[] letters = data[y].Split(',');
+		string[] lines = csvs[i].text.TrimEnd('\n').Split('\n');
+		int[,] cells = new int[lines.Length, lines[0].Split(',').Length];
+		for (int y = 0; y < lines.Length; y++) {
+			string[] values = lines[y].Split(',');
 
-			for (int x = 0; x < letters.Length; x++) {
-				int target = int.Parse(letters[x]);
+			for (int x = 0; x < values.Length; x++) {
+				int target = int.Parse(values[x]);
 				if (target >= 0) {
 					if (target == 1000) {
 						start = new Vector2(y, x);
@@ -32,20 +32,20 @@ public class FixedMapMgr : MonoBehaviour {
 					} else if (target == 2) {
 						enemyPositions.Add(new EnemyPosition(new Vector2(y, x), enemyIds.PickRandom(), 0));
 					} else if (target == 3) {
-						enemyPositions.Add(new EnemyPosition(new Vector2(y, x), bossIds.PickRandom(), 0));
+						enemyPositions.Add(new EnemyPosition(new Vector2(y, x), eliteIds.PickRandom(), 0));
 					} else if (target == 4) {
-						enemyPositions.Add(new EnemyPosition(new Vector2(y, x), somebody, 0));
+						enemyPositions.Add(new EnemyPosition(new Vector2(y, x), bossId, 0));
 					} else if (target >= 4) {
 						enemyPositions.Add(new EnemyPosition(new Vector2(y, x), target, 0));
 					}
-					datas[y, x] = Map.NODE;
+					cells[y, x] = Map.NODE;
 				}
 				else {
-					datas[y, x] = Map.EMPTY;
+					cells[y, x] = Map.EMPTY;
 				}
 			}
 		}
 
-		return new Map(datas, start, goal, enemyPositions, treasurePositions);
+		return new Map(cells, start, goal, enemyPositions, treasurePositions);
 	}
 }

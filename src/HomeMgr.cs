@@ -36,9 +36,9 @@ public class HomeMgr : SingletonMonoBehaviour<HomeMgr> {
 			selectedPanel = panel;
 		}
 		int i = 0;
-		foreach (var group in menuTgls) {
-			int tmp = i;
-			group.OnValueChangedAsObservable().Where(x => x).Subscribe(_ => ChangePanel(menuPanels[tmp]));
+		foreach (var tgl in menuTgls) {
+			int index = i;
+			tgl.OnValueChangedAsObservable().Where(x => x).Subscribe(_ => ChangePanel(menuPanels[index]));
 			i++;
 		}
 		if (GameMgr.Instance.IsLastDay) {

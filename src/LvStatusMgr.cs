@@ -43,9 +43,9 @@ public class LvStatusMgr {
 
 	public bool SetLv(){
 		// Remember the old level so a level-up can be reported by comparison.
-		int tmpLv   = Lv;
+		int prevLv   = Lv;
 		Lv = SingletonMonoBehaviour<DB>.Instance.FindLv (TotalExp);
-		return (Lv > tmpLv);
+		return (Lv > prevLv);
 	} 
 
 

@@ -112,13 +112,13 @@ public class Map {  // とにかくMapは何も知らないがデータを持つ
 		int tNum = otherTNum + additionalTreasureEffectVal;
 		// Counted before any treasure is placed: this is the overflow beyond the dead ends.
 		// Example: 5 treasures with 3 dead ends gives 2 for other cells.
-		int val  = tNum - GetOneLoadEmptyCells ().Count;
+		int overflowNum  = tNum - GetOneLoadEmptyCells ().Count;
 
 		// 一本道にトレジャーをおく（ショートカットを見つけさせないため
 		GenTreasure (GetOneLoadEmptyCells(),tNum,rareTreasureAddEffectVal);
 		// 一本道をに置くと足りないとき
-		if (val > 0) {
-			GenTreasure (GetEmptyCells(),val,rareTreasureAddEffectVal);
+		if (overflowNum > 0) {
+			GenTreasure (GetEmptyCells(),overflowNum,rareTreasureAddEffectVal);
 		}
 
 		// 敵を生成		

@@ -73,9 +73,9 @@ public class MapCtr : SingletonMonoBehaviour<MapCtr> {
 				TapPlaceTgl(z.place);
 			});
 		});
-		var op = placeTgls.Where(z => z.isActiveAndEnabled).FirstOrDefault();
-		if (op != null) {
-			op.GetComponent<Toggle>().isOn = true;
+		var firstActiveTgl = placeTgls.Where(z => z.isActiveAndEnabled).FirstOrDefault();
+		if (firstActiveTgl != null) {
+			firstActiveTgl.GetComponent<Toggle>().isOn = true;
 		}
 	}
 
@@ -95,10 +95,10 @@ public class MapCtr : SingletonMonoBehaviour<MapCtr> {
 	public void TapRerollBtn() {
 		int count = GameMgr.Instance.rerollCount;
 		int price = count * MagicNum.REROLLPRICEMULTI;
-		string con = LocalizeMgr.Instance.Get("REROLLCOUNT") + " " + count + "\n"
+		string message = LocalizeMgr.Instance.Get("REROLLCOUNT") + " " + count + "\n"
 		             + LocalizeMgr.Instance.Get("POINT2") + " " + price + "\n"
 		             + LocalizeMgr.Instance.Get("POINT1") + " " + GameMgr.Instance.point;
-		var confirm = NortificationMgr.Instance.Confirm(con);
+		var confirm = NortificationMgr.Instance.Confirm(message);
 		confirm.ok.onClick.AddListener(()=> {
 
 			if (!GameMgr.Instance.SpentPoint(price)) {

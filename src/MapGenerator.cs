@@ -118,10 +118,10 @@ public class MapGenerator : MonoBehaviour {
 	}
 
 	// --------------------------------------
-	void GenCells(Map map, List<GameObject> cellPrefabs) {
+	void GenCells(Map map, List<GameObject> floorCellPrefabs) {
 		// Each map cell becomes a tile at (x, 0, y). Map y maps to world z.
 		foreach(Vector2 c in map.GetCells()) {
-			GameObject cell = Instantiate(cellPrefabs.PickRandom());
+			GameObject cell = Instantiate(floorCellPrefabs.PickRandom());
 
 			cell.transform.SetParent(cellParent.transform);
 			cell.transform.position = new Vector3(c.x, 0.0f, c.y);
@@ -207,51 +207,51 @@ public class MapGenerator : MonoBehaviour {
 	/// to prefab id+1. Unknown ids, or a short list, fall back to prefab 0.
 	/// </summary>
 	List<GameObject> GetCells(Place p) {
-		var rl = new List<GameObject>();
+		var variants = new List<GameObject>();
 		try {
 			switch(p.cellTextureId) {
 				case 1:
-					rl.Add(cellPrefabs[0]);
-					rl.Add(cellPrefabs[1]);
+					variants.Add(cellPrefabs[0]);
+					variants.Add(cellPrefabs[1]);
 					break;
 				case 2:
-					rl.Add(cellPrefabs[2]);
-					rl.Add(cellPrefabs[3]);
+					variants.Add(cellPrefabs[2]);
+					variants.Add(cellPrefabs[3]);
 					break;
 				case 3:
-					rl.Add(cellPrefabs[4]);
+					variants.Add(cellPrefabs[4]);
 					break;
 				case 4:
-					rl.Add(cellPrefabs[5]);
+					variants.Add(cellPrefabs[5]);
 					break;
 				case 5:
-					rl.Add(cellPrefabs[6]);
+					variants.Add(cellPrefabs[6]);
 					break;
 				case 6:
-					rl.Add(cellPrefabs[7]);
+					variants.Add(cellPrefabs[7]);
 					break;
 				case 7:
-					rl.Add(cellPrefabs[8]);
+					variants.Add(cellPrefabs[8]);
 					break;
 				case 8:
-					rl.Add(cellPrefabs[9]);
+					variants.Add(cellPrefabs[9]);
 					break;
 				case 9:
-					rl.Add(cellPrefabs[10]);
+					variants.Add(cellPrefabs[10]);
 					break;
 				case 10:
-					rl.Add(cellPrefabs[11]);
+					variants.Add(cellPrefabs[11]);
 					break;
 				default:
-					rl.Add(cellPrefabs[0]);
+					variants.Add(cellPrefabs[0]);
 					print("Not found cell");
 					break;
 			}
 		} catch {
-			rl.Add(cellPrefabs[0]);
+			variants.Add(cellPrefabs[0]);
 			print("Catch: Not found cell");
 		}
 
-		return rl;
+		return variants;
 	}
 }

@@ -116,9 +116,9 @@ public class Place {
 			var enRow = SingletonMonoBehaviour<DB>.Instance.FindEnemy(enId);
 
 			// 強さの計算
-			int zoku = SingletonMonoBehaviour<GameMgr>.Instance.Strength(enRow._hp, enRow._atk, enRow._def);
+			int strength = SingletonMonoBehaviour<GameMgr>.Instance.Strength(enRow._hp, enRow._atk, enRow._def);
 
-			return SingletonMonoBehaviour<LocalizeMgr>.Instance.Get("PLACEP") + " " + zoku + "\n" + SingletonMonoBehaviour<LocalizeMgr>.Instance.Get("PLACED") + " " + depth;
+			return SingletonMonoBehaviour<LocalizeMgr>.Instance.Get("PLACEP") + " " + strength + "\n" + SingletonMonoBehaviour<LocalizeMgr>.Instance.Get("PLACED") + " " + depth;
 		}
 		return title;
 	}

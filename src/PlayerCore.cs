@@ -204,10 +204,10 @@ public class PlayerCore
     }
 
     public Equippable EquippedByslot(int slot){
-        var prev = equipSlots.FirstOrDefault(z => z.slot == slot);
-		if (prev != null)
+        var equipSlot = equipSlots.FirstOrDefault(z => z.slot == slot);
+		if (equipSlot != null)
 		{
-            return prev.equip;
+            return equipSlot.equip;
 		}
 		return null;
     }

@@ -152,23 +152,23 @@ public class PlayerGenMgr : MonoBehaviour {
             // Talents not active at level 0 get the locked prefab, which shows only the level
             // needed.
             if (talent.IsEnable(0)) {
-                var con = Instantiate(talentPrefab);
-                con.transform.SetParent(talentParent.transform, false);
-                con.GetComponent<Toggle>().group = talentParent.GetComponent<ToggleGroup>();
-                con.GetComponent<StatusTalentTgl>().Init(talent, StatusTalentTgl.Mode.PLAYERGEN);
-                con.GetComponent<Toggle>().OnValueChangedAsObservable().Where(z => z).Subscribe(z => {
+                var tgl = Instantiate(talentPrefab);
+                tgl.transform.SetParent(talentParent.transform, false);
+                tgl.GetComponent<Toggle>().group = talentParent.GetComponent<ToggleGroup>();
+                tgl.GetComponent<StatusTalentTgl>().Init(talent, StatusTalentTgl.Mode.PLAYERGEN);
+                tgl.GetComponent<Toggle>().OnValueChangedAsObservable().Where(z => z).Subscribe(z => {
                     TapTalentTgl(talent);
                 });
-                talentTgls.Add(con);
+                talentTgls.Add(tgl);
             }
             else {
-                var con = Instantiate(talentNoPrefab);
-                con.transform.SetParent(talentParent.transform, false);
-                con.GetComponent<Toggle>().group = talentParent.GetComponent<ToggleGroup>();
-                con.GetComponent<Toggle>().OnValueChangedAsObservable().Where(z => z).Subscribe(z => {
+                var tgl = Instantiate(talentNoPrefab);
+                tgl.transform.SetParent(talentParent.transform, false);
+                tgl.GetComponent<Toggle>().group = talentParent.GetComponent<ToggleGroup>();
+                tgl.GetComponent<Toggle>().OnValueChangedAsObservable().Where(z => z).Subscribe(z => {
                     TapNoTalentTgl(talent);
                 });
-                talentTgls.Add(con);
+                talentTgls.Add(tgl);
             }
         }
         goBtn.SetActive(true);

@@ -65,10 +65,10 @@ public class ScoreMgr : MonoBehaviour {
         // Cleared only after the ending is chosen, because the choice reads this set.
         GameMgr.Instance.clearedPlaceTmpIds = new HashSet<int>();
         SaveMgr.Instance.SaveClearTmp();
-        foreach (var a in GameMgr.Instance.core.talents) {
+        foreach (var talent in GameMgr.Instance.core.talents) {
             var t = Instantiate(talentPrefab);
             t.transform.SetParent(talentParent.transform, false);
-            t.GetComponent<StatusTalentTgl>().Init(a, StatusTalentTgl.Mode.STATUS);
+            t.GetComponent<StatusTalentTgl>().Init(talent, StatusTalentTgl.Mode.STATUS);
             t.GetComponent<Toggle>().interactable = false;
         }
     }

@@ -285,20 +285,20 @@ public class StatusCtr : SingletonMonoBehaviour<StatusCtr>
         foreach (Equippable equippable in
                 SortEquippables(equippables, currentSort))
         {
-            var eventTglObj = Instantiate(equippableTglPrefab);
-            eventTglObj.transform.SetParent(equippableTglParent.transform, false);
+            var equippableTglObj = Instantiate(equippableTglPrefab);
+            equippableTglObj.transform.SetParent(equippableTglParent.transform, false);
             // Toggles always start grouped; in destroy mode TapAllActOrbTgl or TapSortTgl ungroups
             // them afterwards.
-            eventTglObj.GetComponent<Toggle>().group
+            equippableTglObj.GetComponent<Toggle>().group
                 = equippableTglParent.GetComponent<ToggleGroup>();
-            var etc = eventTglObj.GetComponent<EquippableTgl>();
-            etc.Init(equippable);
-            etc.SetEquippedMark();
+            var equippableTgl = equippableTglObj.GetComponent<EquippableTgl>();
+            equippableTgl.Init(equippable);
+            equippableTgl.SetEquippedMark();
 
-            etc.OnSelected.Subscribe(x => SetDescription(x))
-                .AddTo(etc.gameObject);
+            equippableTgl.OnSelected.Subscribe(x => SetDescription(x))
+                .AddTo(equippableTgl.gameObject);
 
-            equippableTgls.Add(etc);
+            equippableTgls.Add(equippableTgl);
         }
 
         // 選択肢が0個じゃなければ先頭を選択させる
@@ -315,27 +315,27 @@ public class StatusCtr : SingletonMonoBehaviour<StatusCtr>
         }
     }
 
-    void SetDescription(EquippableTgl x = null)
+    void SetDescription(EquippableTgl tgl = null)
     {
         // Also cleared on null, so TapEquip reports no selection while the panel is hidden.
-        selectEquippableTgl = x;
-        if (x == null)
+        selectEquippableTgl = tgl;
+        if (tgl == null)
         {
             descriptionPanel.SetActive(false);
             return;
         }
 
         descriptionPanel.SetActive(true);
-        descriptionTitle.text = x.equippable.ToString("t");
-        description.text = x.equippable.ToString("d");
-        descriptionImg.sprite = x.equippable.GetSprite;
+        descriptionTitle.text = tgl.equippable.ToString("t");
+        description.text = tgl.equippable.ToString("d");
+        descriptionImg.sprite = tgl.equippable.GetSprite;
         descriptionImg.gameObject.SetActive(true);
 
-        if (x.equippable is ActOrb)
+        if (tgl.equippable is ActOrb)
         {
             favoriteTgl.gameObject.SetActive(true);
-            ActOrb m = (ActOrb)x.equippable;
-            favoriteTgl.Init(m.favorite);
+            ActOrb actOrb = (ActOrb)tgl.equippable;
+            favoriteTgl.Init(actOrb.favorite);
         }
         else
         {
@@ -346,11 +346,11 @@ public class StatusCtr : SingletonMonoBehaviour<StatusCtr>
     public void OVCFavoriteTgl(bool isOn)
     {
         // Assumes a toggle is selected; with selectEquippableTgl null this throws.
-        Equippable t = selectEquippableTgl.equippable;
-        if (t is ActOrb)
+        Equippable equippable = selectEquippableTgl.equippable;
+        if (equippable is ActOrb)
         {
-            ActOrb g = (ActOrb)t;
-            g.favorite = isOn;
+            ActOrb actOrb = (ActOrb)equippable;
+            actOrb.favorite = isOn;
 
             favoriteTgl.Init(isOn);
 
@@ -386,10 +386,10 @@ public class StatusCtr : SingletonMonoBehaviour<StatusCtr>
         }
 
         // Power sort for equipment uses Equippable's own comparison, reversed to descending.
-        List<Equippable> l = eqs.ToList();
-        l.Sort();
-        l.Reverse();
-        return l;
+        List<Equippable> sorted = eqs.ToList();
+        sorted.Sort();
+        sorted.Reverse();
+        return sorted;
     }
 
     IEnumerable<Equipment> SortPower(IEnumerable<Equipment> equipments

@@ -79,7 +79,7 @@ public class ANode : MonoBehaviour,IPointerClickHandler {
 	/// </summary>
 	public bool IsGoal(){
 		// The cost is zero only at the goal's own rounded coordinates.
-		return heuristicCost <= 0F;
+		return heuristicCost <= 0;
 	}
 
 	/// <summary>

@@ -65,7 +65,7 @@ public class Act
         } 
     }
 
-    public bool IsBuff { get { return !(statusEffect == null); } }
+    public bool IsBuff { get { return statusEffect != null; } }
 
     /// <summary>
     /// Format "t" returns only the name, coloured by rarity. Any other format builds the multi-line

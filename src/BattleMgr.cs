@@ -171,7 +171,7 @@ public class BattleMgr : MonoBehaviour
       }
     }
     var random = Random.Range(0.6f, 1f);
-    var dmg = 0;
+    int dmg;
     if (isEva) {
       dmg = 0;      
     } else {

@@ -65,20 +65,20 @@ public class BattleView : MonoBehaviour {
     {
         playerHP.text = current + "/" + max;
         // max must be above zero. The bar eases to the ratio over one second.
-        playerHpBar.DOFillAmount((float)current / (float)max, 1);
+        playerHpBar.DOFillAmount((float)current / max, 1);
     }
 
     public void SetSPBar(int current, int max)
     {
         playerSP.text = current + "/" + max;
-        playerSpBar.DOFillAmount((float)current / (float)max, 1);
+        playerSpBar.DOFillAmount((float)current / max, 1);
     }
 
     public void SetEnemyBar(int current, int max)
     {
         // The enemy shows current HP only, with no max.
         enemyHP.text = current.ToString();
-        enemyHpBar.DOFillAmount((float)current / (float)max, 1);
+        enemyHpBar.DOFillAmount((float)current / max, 1);
     }
     public void SetExpBar(PlayerCore core)
     {
@@ -132,7 +132,7 @@ public class BattleView : MonoBehaviour {
         // World position to screen through the main camera, then to local UI space through the UI
         // camera.
         var screenPos = RectTransformUtility.WorldToScreenPoint(Camera.main, target.transform.position);
-        var pos = new Vector2();
+        Vector2 pos;
         var rt = g.GetComponent<RectTransform>();
         RectTransformUtility.ScreenPointToLocalPointInRectangle(popupDamageParent.GetComponent<RectTransform>(), screenPos, cam, out pos);
         // ダメージ表示を1段あげる

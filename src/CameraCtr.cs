@@ -16,9 +16,7 @@ public class CameraCtr : SingletonMonoBehaviour<CameraCtr>
   /// </summary>
   void Start()
   {
-    if (dungeonLookMode) {
-
-    } else {
+    if (!dungeonLookMode) {
       transform.position = defaultCameraPos.position;
       transform.LookAt(startLookTarget.transform);
     }

@@ -142,8 +142,7 @@ public class DB : SingletonMonoBehaviour<DB>
         List<Tech> techs = new List<Tech>();
         foreach (var r in techDB.Rows)
         {
-            var ts = Tech.Gen(r);
-            techs.Add(ts);
+            techs.Add(Tech.Gen(r));
         }
         return techs;
     }
@@ -241,7 +240,7 @@ public class DB : SingletonMonoBehaviour<DB>
         }
         int deltaExp = nextRow._totalExp - beforeRow._totalExp;
         int current = totalExp - beforeRow._totalExp;
-        return (float)current / (float)deltaExp;
+        return (float)current / deltaExp;
     }
     public int CurrentExpFromTotalExp(int totalExp , int currentLv){
         // Exp gained since the start of currentLv; throws if that level has no row.

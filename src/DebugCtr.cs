@@ -156,7 +156,7 @@ public class DebugCtr : MonoBehaviour {
     }
     SingletonMonoBehaviour<GameMgr>.Instance.core.AddExp(totalExp);
     SingletonMonoBehaviour<DungeonMgr>.Instance.battleMgr.view.SetExpBar(SingletonMonoBehaviour<GameMgr>.Instance.core);
-    print("Killed count:" + killedCount + " EXP" + ":" + totalExp);
+    print("Killed count:" + killedCount + " EXP:" + totalExp);
     SingletonMonoBehaviour<SaveMgr>.Instance.SaveTotalExp();
     return totalExp;
   }
@@ -168,7 +168,7 @@ public class DebugCtr : MonoBehaviour {
     // The current floor was already granted, so only depth - 1 more floors are added: 100 exp at
     // depth 5 adds 400.
     var exp = (floorExp * place.depth) - floorExp;
-    print("All Killed EXP" + ":" + exp);
+    print("All Killed EXP:" + exp);
     SingletonMonoBehaviour<GameMgr>.Instance.core.AddExp(exp);
     SingletonMonoBehaviour<SaveMgr>.Instance.SaveTotalExp();
   }
@@ -202,8 +202,7 @@ public class DebugCtr : MonoBehaviour {
 
   public void Exp(int exp)
   {
-    bool b = SingletonMonoBehaviour<DungeonMgr>.Instance.PlayerUnit.AddExp(exp);
-    if (b) {
+    if (SingletonMonoBehaviour<DungeonMgr>.Instance.PlayerUnit.AddExp(exp)) {
       print("LVUP");
     }
     print("EXP:" + exp);

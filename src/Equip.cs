@@ -160,7 +160,7 @@ public class Effect{
     /// with no branch print their enum name.
     /// </summary>
     public string ToString(string f){
-        string k = string.Empty;
+        string k;
         if(kind == Kind.HP){
             if(f == "p"){
                 k = SingletonMonoBehaviour<LocalizeMgr>.Instance.Get("EP_HP");
@@ -293,8 +293,7 @@ public class Effect{
         // Treasure and enemy-count effects show as a run of plus signs, one per point of val;
         // other kinds show a number.
         if( kind == Kind.TreasureAdd || kind == Kind.EnemyNumAdd  ){
-            string p = valueToPlus(val);
-            return k + p;
+            return k + valueToPlus(val);
         }
         else{
             string v = val.ToString();

@@ -124,8 +124,7 @@ public class PlayerCore
     {
         get
         {
-            var resList = job.acts.Concat(ActOrbs.Select(z => z.act)).ToList();
-			return resList;
+            return job.acts.Concat(ActOrbs.Select(z => z.act)).ToList();
         }
     }
 
@@ -177,7 +176,7 @@ public class PlayerCore
 
         // When canRemove is set and the same item was already in this slot, it stays removed, so
         // equipping it again toggles it off.
-        if(canRemove & prev != null && prev.Equals(e)){
+        if(canRemove && prev != null && prev.Equals(e)){
             return;
         }
 

@@ -60,8 +60,7 @@ public class ScoreMgr : MonoBehaviour {
         if (GameMgr.Instance.clearedPlaceTmpIds.Contains(101)) endType = 1; else
         if (GameMgr.Instance.clearedPlaceTmpIds.Contains(102)) endType = 2; else
         if (GameMgr.Instance.clearedPlaceTmpIds.Contains(103)) endType = 3;
-        var mes = Ending(endType);
-        this.lastWord.text = mes;
+        this.lastWord.text = Ending(endType);
         // Cleared only after the ending is chosen, because the choice reads this set.
         GameMgr.Instance.clearedPlaceTmpIds = new HashSet<int>();
         SaveMgr.Instance.SaveClearTmp();

@@ -229,8 +229,7 @@ public class StatusCtr : SingletonMonoBehaviour<StatusCtr>
             // If any selected orb is a favourite, nothing at all is removed.
             if (targets.Any(z => z.favorite))
             {
-                string t = LocalizeMgr.Instance.Get("NOTDESTROY");
-                NortificationMgr.Instance.Nortify(t);
+                NortificationMgr.Instance.Nortify(LocalizeMgr.Instance.Get("NOTDESTROY"));
                 return;
             }
             foreach (ActOrb actOrb in targets)

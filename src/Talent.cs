@@ -32,11 +32,7 @@ public class Talent{
     /// starts at 0.
     /// </summary>
     public bool IsEnable(int lv){
-        if(lv >= requireLv){
-            return true;
-        }else{
-            return false;
-        }
+        return lv >= requireLv;
     }
 
     public Sprite GetSprite {
@@ -51,8 +47,6 @@ public class Talent{
     public string ToString(string format){
         if(format == "t"){
             return title;
-        }else if(format == "e"){
-            return effect.ToString(String.Empty);
         }else{
             return effect.ToString(string.Empty);
         }

@@ -24,9 +24,7 @@ public class TechTgl : MonoBehaviour, IPointerClickHandler {
 
     public static Color DefaultColor {
         get {
-            float alpha;
-            alpha = 1;
-            return new Color(1,1,1,alpha);
+            return new Color(1,1,1,1);
         }
     }
 
